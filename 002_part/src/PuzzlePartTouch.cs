@@ -31,7 +31,7 @@ public class PuzzlePartTouch : MonoBehaviour
 			// Enlarged and raised above other pieces while held.
 			transform.localScale = new Vector3(207, 206, 1);
 			GetComponent<UISprite>().depth = 20;
-		} else {
+		} else if (dragging) {
 			dragging = false;
 			
 			// inPlace is set by the matching trigger while the piece overlaps its target.
