@@ -37,7 +37,7 @@ public class AssetBundleManager {
 		WWW download = www;
 		yield return download;
 		
-		if (download.error == null && download.assetBundle != null)
+		if (download.error == null)
 			bundles[Key(url, version)] = download.assetBundle;
 		else
 			bundles.Remove(Key(url, version));

@@ -20,9 +20,6 @@ public class EpalkiAppleClick : MonoBehaviour {
 	}
 	
 	private void Answer(EpalkiLogic logic) {
-		if (logic.currentQuestion == null)
-			return;
-		
 		if (GetComponent<UISprite>().spriteName != "" + logic.currentQuestion.number) {
 			Sound.Play("wrong_answer_sound");
 			return;
