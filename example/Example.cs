@@ -9,6 +9,7 @@ public static class Example
 {
 	public static void Main(string[] args)
 	{
+		Console.OutputEncoding = new System.Text.UTF8Encoding(false);
 		Boot(args);
 		string line;
 		while ((line = Console.ReadLine()) != null)
