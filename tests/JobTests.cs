@@ -83,9 +83,19 @@ public class JobTests : IDisposable
 		Assert.Equal(0.2f, Sprite("player_male").color.a);
 		Assert.Equal(1f, Sprite("player_female").color.a);
 		Assert.Equal("arrow-left", Sprite("arrow").spriteName);
+		Assert.True(GameObject.Find("button_buy").collider.enabled);
+		Assert.Equal(1f, Sprite("button_about").color.a);
+		Assert.True(Sprite("button_puzzle").enabled);
+		Assert.True(GameObject.Find("label_puzzles").GetComponent<UILabel>().enabled);
 		Start();
 		Assert.Equal(1, Manager.player);
 		Assert.Equal(0.2f, Sprite("player_male").color.a);
+
+		// A player tapped before the players flash stays chosen.
+		File.WriteAllText(prefs, "");
+		Start();
+		Do("tap player_male", "wait 3");
+		Assert.Equal(0, Manager.player);
 	}
 
 	[Fact]

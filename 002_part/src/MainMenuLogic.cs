@@ -66,7 +66,7 @@ public class MainMenuLogic : MonoBehaviour {
 	
 	/// <summary>
 	/// Disables other menu buttons and toggles the highlight between the two players every 0.6
-	/// seconds until one is tapped.
+	/// seconds until one is tapped, then enables the buttons again.
 	/// </summary>
 	public static IEnumerator StartPlayerSelection() {
 		Color gray = new Color(1, 1, 1, 0.2f);
@@ -89,7 +89,8 @@ public class MainMenuLogic : MonoBehaviour {
 				
 		Sound.Play("choose_player_sound");
 		
-		Manager.player = 1;
+		if (!Manager.isPlayerChosen)
+			Manager.player = 1;
 		while (!Manager.isPlayerChosen) {
 			// no player chosen
 			if (string.Compare(Application.loadedLevelName, "MainMenu") != 0) {
@@ -106,6 +107,13 @@ public class MainMenuLogic : MonoBehaviour {
 				yield return new WaitForSeconds(0.6f);
 			}
 		}	
+		
+		collectionButton.collider.enabled = true;
+		collectionButton.GetComponent<UISprite>().color = new Color(1, 1, 1, 1);
+		aboutButton.collider.enabled = true;
+		aboutButton.GetComponent<UISprite>().color = new Color(1, 1, 1, 1);
+		puzzleButton.GetComponent<UISprite>().enabled = true;
+		puzzleLabel.GetComponent<UILabel>().enabled = true;
 		
 		yield return new WaitForSeconds(2.0f);
 		Sound.Play("choose_level_sound");
