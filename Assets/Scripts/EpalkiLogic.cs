@@ -198,7 +198,7 @@ public class EpalkiLogic : MonoBehaviour {
 		
 		ArrayList chosen = new ArrayList();
 		for (int i = 0; i < 16; ++i)
-			if ((bool)Manager.chosen[i])
+			if (Manager.chosen[i])
 				chosen.Add(i);
 		
 		// Each apple gets the atlas of a random chosen fruit and sprite "0" until DrawApples sets

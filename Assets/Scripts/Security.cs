@@ -12,8 +12,6 @@ public class Security
 
 	public static string Decrypt(string prm_text_to_decrypt)
 	{
-		string sEncryptedString = prm_text_to_decrypt;
-
 		RijndaelManaged myRijndael = new RijndaelManaged();
 		// Zero padding means decrypted text comes back with trailing zero bytes up to the block
 		// boundary.
@@ -28,7 +26,7 @@ public class Security
 
 		ICryptoTransform decryptor = myRijndael.CreateDecryptor(key, IV);
 
-		byte[] sEncrypted = Convert.FromBase64String(sEncryptedString);
+		byte[] sEncrypted = Convert.FromBase64String(prm_text_to_decrypt);
 
 		// Buffer is the ciphertext length, so output keeps any padding zeros; a single Read call
 		// fills it.
@@ -44,7 +42,6 @@ public class Security
 	
 	public static string Encrypt(string prm_text_to_encrypt)
 	{
-		string sToEncrypt = prm_text_to_encrypt;
 		RijndaelManaged myRijndael = new RijndaelManaged();
 		myRijndael.Padding = PaddingMode.Zeros;
 		myRijndael.Mode = CipherMode.CBC;
@@ -59,7 +56,7 @@ public class Security
 		MemoryStream msEncrypt = new MemoryStream();
 		CryptoStream csEncrypt = new CryptoStream(msEncrypt, encryptor, CryptoStreamMode.Write);
 
-		byte[] toEncrypt = Encoding.ASCII.GetBytes(sToEncrypt);
+		byte[] toEncrypt = Encoding.ASCII.GetBytes(prm_text_to_encrypt);
 
 		csEncrypt.Write(toEncrypt, 0, toEncrypt.Length);
 		csEncrypt.FlushFinalBlock();
