@@ -19,7 +19,7 @@ public class PuzzleLogic : MonoBehaviour
 	/// Counts down once per placed piece; reaching zero starts the end sequence, so it must equal
 	/// the number of parts.
 	/// </summary>
-	private int partsInPlace = 16;
+	private int partsToPlace = 16;
 	/// <summary>
 	/// One flag per holding slot 0..3; slot i is drawn at StartPlace i+1, since StartPlace 0 is the
 	/// drop origin.
@@ -161,8 +161,8 @@ public class PuzzleLogic : MonoBehaviour
 		
 		// Decremented even when no part is left to refill, so the last four placements still
 		// count.
-		partsInPlace--;
-		if (partsInPlace <= 0) {
+		partsToPlace--;
+		if (partsToPlace <= 0) {
 			Helper.Run(GameOver());
 		}
 	}

@@ -26,13 +26,13 @@ public class Security
 
 		ICryptoTransform decryptor = myRijndael.CreateDecryptor(key, IV);
 
-		byte[] sEncrypted = Convert.FromBase64String(prm_text_to_decrypt);
+		byte[] encrypted = Convert.FromBase64String(prm_text_to_decrypt);
 
 		// Buffer is the ciphertext length, so output keeps any padding zeros; a single Read call
 		// fills it.
-		byte[] fromEncrypt = new byte[sEncrypted.Length];
+		byte[] fromEncrypt = new byte[encrypted.Length];
 
-		MemoryStream msDecrypt = new MemoryStream(sEncrypted);
+		MemoryStream msDecrypt = new MemoryStream(encrypted);
 		CryptoStream csDecrypt = new CryptoStream(msDecrypt, decryptor, CryptoStreamMode.Read);
 		csDecrypt.Read(fromEncrypt, 0, fromEncrypt.Length);
 
