@@ -1,4 +1,4 @@
-// Each job of the game, played through the example's scenes and commands.
+// What the game does, played through the example's scenes and commands.
 using System;
 using System.IO;
 using System.Linq;
@@ -8,12 +8,12 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-public class JobTests : IDisposable
+public class GameTests : IDisposable
 {
 	readonly string prefs = Path.GetTempFileName();
 	readonly StringWriter output = new StringWriter();
 
-	public JobTests() { Console.SetOut(output); }
+	public GameTests() { Console.SetOut(output); }
 
 	public void Dispose() { File.Delete(prefs); }
 
